@@ -1,0 +1,4 @@
+namespace Dorrelor.Actividades.Client {
+    public partial class App {
+    }
+}
