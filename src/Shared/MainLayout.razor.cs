@@ -25,7 +25,7 @@ public class MainLayout : LayoutComponentBase
     /// </summary>
     MudTheme MyCustomTheme = new()
     {
-        Palette = new Palette { Primary = "#2A5188" }
+        PaletteLight = new PaletteLight { Primary = "#2A5188" }
     };
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -142,6 +142,9 @@ public class MainLayout : LayoutComponentBase
             }));
             layout.CloseComponent();
         }));
+        builder.CloseComponent();
+        // The popover provider hosts the lists of autocompletes, selects and pickers.
+        builder.OpenComponent<MudPopoverProvider>(63);
         builder.CloseComponent();
     }
 
