@@ -17,6 +17,9 @@ public class Select : ComponentBase
 	public object? Bind { get; set; }
 
 	[Parameter]
+	public EventCallback<object?> BindChanged { get; set; }
+
+	[Parameter]
 	public bool Clearable { get; set; } = false;
 
 	[Parameter]
@@ -40,9 +43,9 @@ public class Select : ComponentBase
 		builder.AddAttribute(1, "Label", Label);
 		builder.AddAttribute(2, "AnchorOrigin", Origin);
 		builder.AddAttribute(3, "Value", Bind);
-		// The chosen value is kept only in this component's Bind; no callback to the parent
-		// exists, so the parent's copy is replaced on its next parameter pass.
-		builder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<object>(this, (object value) => { Bind = value; }));
+		// The chosen value is kept in Bind and handed to the caller through BindChanged, so that
+		// @bind-Bind keeps the caller's copy in step.
+		builder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<object>(this, (object value) => { Bind = value; return BindChanged.InvokeAsync(value); }));
 		builder.AddAttribute(5, "ChildContent", (RenderFragment)(items =>
 		{
 			// A null or empty Elements renders the select with no items instead of failing.

@@ -4,8 +4,8 @@ using MudBlazor;
 namespace Dorrelor.Actividades.Client.Shared;
 
 /// <summary>
-/// Renders nothing itself; on each parameter pass it posts a toast through the shared snackbar
-/// service when Visible is true.
+/// Renders nothing itself; it posts a toast through the shared snackbar service when Visible
+/// turns true or the message changes while Visible.
 /// </summary>
 public class SnackBar : ComponentBase
 {
@@ -42,17 +42,19 @@ public class SnackBar : ComponentBase
 	[Parameter]
 	public bool Visible { get; set; } = false;
 
-	protected override void OnInitialized()
-	{
-		Show();
-		base.OnInitialized();
-	}
+	private bool shown;
+	private string shownMessage = string.Empty;
 
 	protected override void OnParametersSet()
 	{
-		// Runs after every parameter update, so a parent re-render with Visible still true posts
-		// the same message again.
-		Show();
+		// Runs after every parameter update: a showing posts its message once, and only a new
+		// message or Visible turning true again posts anew.
+		if (!shown || Message != shownMessage)
+		{
+			Show();
+		}
+		shown = Visible;
+		shownMessage = Message;
 		base.OnParametersSet();
 	}
 
