@@ -52,7 +52,6 @@ public class ActivityFormTests : ClientTestContext
         Answers["GET /Actividad"] = _ => Json(booked);
         Answers["POST /Actividad"] = _ => new HttpResponseMessage(HttpStatusCode.Created);
         Answers["POST /api/File"] = _ => new HttpResponseMessage(HttpStatusCode.OK);
-        Answers["DELETE /api/File/{name}"] = _ => new HttpResponseMessage(HttpStatusCode.OK);
         SignIn(7);
         cut = Render<App>();
         cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<MudAutocomplete<GetSedeReturn>>()));
