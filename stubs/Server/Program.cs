@@ -1,6 +1,6 @@
-// Stand-in for the client's server: not the product. It serves the client's files and answers the
-// calls of ../shared/API.md from the small data file beside it (data.json), keeping new requests
-// and uploaded files for the run.
+// Stand-in for the client's server: not the product. It serves the client's files and answers its
+// calls (sign-in, sedes and salones, responsables, inventory, set-ups, bookings, requests, PDF upload)
+// from the small data file beside it (data.json), keeping new requests and uploaded files for the run.
 using System.Globalization;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;

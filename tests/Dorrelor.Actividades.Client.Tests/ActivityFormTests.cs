@@ -182,6 +182,10 @@ public class ActivityFormTests : ClientTestContext
         Raise(TimePicker("Fin").Instance.TimeChanged, (TimeSpan?)new TimeSpan(16, 0, 0));
         Assert.Equal("El salón esta Prereservado de [15:00:00 a 17:00:00].", cut.FindComponent<Alert>().Find(".mud-alert-message").TextContent);
 
+        Raise(TimePicker("Inicio").Instance.TimeChanged, (TimeSpan?)new TimeSpan(10, 30, 0));
+        Raise(TimePicker("Fin").Instance.TimeChanged, (TimeSpan?)new TimeSpan(10, 15, 0));
+        Assert.Contains("La hora inicio debe ser menor que la hora fin.", Snackbars());
+
         Raise(TimePicker("Inicio").Instance.TimeChanged, (TimeSpan?)new TimeSpan(18, 0, 0));
         Raise(TimePicker("Fin").Instance.TimeChanged, (TimeSpan?)new TimeSpan(17, 0, 0));
         Assert.Contains("La hora inicio debe ser menor que la hora fin.", Snackbars());
@@ -289,6 +293,23 @@ public class ActivityFormTests : ClientTestContext
         var removed = Requests.Last().Request;
         Assert.Equal(HttpMethod.Delete, removed.Method);
         Assert.Equal("/api/File/" + pdf, Uri.UnescapeDataString(removed.RequestUri!.AbsolutePath));
+    }
+
+    [Fact]
+    public void AFailedCallIsShownAndTheFormGivenBack()
+    {
+        Answers["POST /Actividad"] = _ => throw new HttpRequestException("No se pudo conectar con el servidor.");
+        // The token, read before the post, comes after the submit has rendered, as calls do in the browser.
+        var token = JSInterop.Setup<string>("localStorage.getItem", "Token");
+        FillRequest();
+
+        cut.Find("form").Submit();
+        token.SetResult(SignIn(7));
+
+        cut.WaitForAssertion(() => Assert.Contains("No se pudo conectar con el servidor.", Snackbars()));
+        Assert.Single(Sent("POST", "/Actividad"));
+        Assert.False(Field<MudTextField<string>>(c => c.Label == "Nombre Actividad").Instance.Disabled);
+        Assert.All(cut.FindAll("button").Where(b => b.TextContent is "Limpiar" or "Enviar"), b => Assert.False(b.HasAttribute("disabled")));
     }
 
     [Fact]
