@@ -54,7 +54,7 @@ public class ActivityFormTests : ClientTestContext
         Answers["POST /api/File"] = _ => new HttpResponseMessage(HttpStatusCode.OK);
         SignIn(7);
         cut = Render<App>();
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<MudAutocomplete<GetSedeReturn>>()));
+        cut.WaitForAssertion(() => Assert.False(cut.FindComponent<MudAutocomplete<GetSedeReturn>>().Instance.Disabled));
     }
 
     private IRenderedComponent<TComponent> Field<TComponent>(Func<TComponent, bool> which) where TComponent : IComponent =>
@@ -68,44 +68,44 @@ public class ActivityFormTests : ClientTestContext
 
     private IEnumerable<string> Snackbars() => Services.GetRequiredService<ISnackbar>().ShownSnackbars.Select(s => s.Message);
 
-    private void ChooseSalon(int idSede = 1, int idSalon = 11)
+    private async Task ChooseSalon(int idSede = 1, int idSalon = 11)
     {
         var places = cut.FindComponents<MudAutocomplete<GetSedeReturn>>();
         var loaded = Sent("GET", "/DetalleMontaje").Count();
         Raise(places[0].Instance.ValueChanged, Sedes.First(s => s.IdSede == idSede));
         Raise(places[1].Instance.ValueChanged, Sedes.First(s => s.IdSede == idSalon));
-        cut.FindComponents<MudAutocomplete<GetSedeReturn>>()[1].Find("input").Blur();
+        await cut.FindComponents<MudAutocomplete<GetSedeReturn>>()[1].Find("input").BlurAsync(new());
         cut.WaitForAssertion(() => Assert.Equal(loaded + 1, Sent("GET", "/DetalleMontaje").Count()));
     }
 
     /// <summary>Fills every required field of a request for Salón Azul.</summary>
-    private void FillRequest(int empresa = 1)
+    private async Task FillRequest(int empresa = 1)
     {
-        cut.FindAll("input[type=radio]")[empresa == 22 ? 2 : empresa - 1].Click();
-        Field<MudTextField<string>>(c => c.Label == "Nombre Actividad").Find("input").Change("Taller de lectura");
-        ChooseSalon();
+        await cut.FindAll("input[type=radio]")[empresa == 22 ? 2 : empresa - 1].ClickAsync(new());
+        await Field<MudTextField<string>>(c => c.Label == "Nombre Actividad").Find("input").ChangeAsync("Taller de lectura");
+        await ChooseSalon();
         foreach (var responsable in cut.FindComponents<MudAutocomplete<GetClienteReturn>>())
         {
             Raise(responsable.Instance.ValueChanged, Clientes[1]);
         }
     }
 
-    private JsonElement Submit()
+    private async Task<JsonElement> Submit()
     {
         var before = Sent("POST", "/Actividad").Count();
-        cut.Find("form").Submit();
+        await cut.Find("form").SubmitAsync();
         cut.WaitForAssertion(() => Assert.Equal(before + 1, Sent("POST", "/Actividad").Count()));
         return JsonDocument.Parse(Sent("POST", "/Actividad").Last()).RootElement;
     }
 
     [Fact]
-    public void AreaCarriesThePreReservationAndTheSedesClient()
+    public async Task AreaCarriesThePreReservationAndTheSedesClient()
     {
-        FillRequest(22);
-        CheckBox("Prereserva").Find("input").Change(true);
-        Field<MudTextField<string>>(c => c.Label == "Prereservado por:").Find("input").Change("Ana Pérez");
+        await FillRequest(22);
+        await CheckBox("Prereserva").Find("input").ChangeAsync(true);
+        await Field<MudTextField<string>>(c => c.Label == "Prereservado por:").Find("input").ChangeAsync("Ana Pérez");
 
-        var posted = Submit();
+        var posted = await Submit();
 
         Assert.Equal(22, posted.GetProperty("idEmpresa").GetInt32());
         Assert.True(posted.GetProperty("isReserva").GetBoolean());
@@ -128,9 +128,9 @@ public class ActivityFormTests : ClientTestContext
     }
 
     [Fact]
-    public void LeavingTheSalonLoadsItsInventorySetUpsPictureAndExtras()
+    public async Task LeavingTheSalonLoadsItsInventorySetUpsPictureAndExtras()
     {
-        ChooseSalon();
+        await ChooseSalon();
 
         Assert.Contains("/DetalleSede?IdSalon=11", Requests.Select(r => r.Request.RequestUri!.PathAndQuery));
         Assert.Contains("/DetalleMontaje?IdSalon=11", Requests.Select(r => r.Request.RequestUri!.PathAndQuery));
@@ -143,30 +143,30 @@ public class ActivityFormTests : ClientTestContext
     }
 
     [Fact]
-    public void TickedExtrasListTheirInventoryAndPickedItemsAreRequested()
+    public async Task TickedExtrasListTheirInventoryAndPickedItemsAreRequested()
     {
-        FillRequest();
+        await FillRequest();
 
-        CheckBox("Sonido").Find("input").Change(true);
-        CheckBox("Mobiliario").Find("input").Change(true);
+        await CheckBox("Sonido").Find("input").ChangeAsync(true);
+        await CheckBox("Mobiliario").Find("input").ChangeAsync(true);
         Assert.Contains("Inventario:", cut.Markup);
         Assert.Contains("Micrófono", cut.Markup);
         Assert.DoesNotContain("Plazas", cut.Markup);
-        CheckBox("Parlantes").Find("input").Change(true);
-        CheckBox("Sillas").Find("input").Change(true);
-        var posted = Submit();
+        await CheckBox("Parlantes").Find("input").ChangeAsync(true);
+        await CheckBox("Sillas").Find("input").ChangeAsync(true);
+        var posted = await Submit();
 
         Assert.Equal(33, posted.GetProperty("eventoAgregados").GetInt32());
         Assert.Equal(new[] { 1, 5 }, posted.GetProperty("detalleActividad").EnumerateArray().Select(d => d.GetProperty("idDetalleSede").GetInt32()));
     }
 
     [Fact]
-    public void AvailabilityIsCheckedAgainstWhatIsBooked()
+    public async Task AvailabilityIsCheckedAgainstWhatIsBooked()
     {
         var day = DateTime.Today.AddDays(7);
         booked.Add(new GetActividadReturn { InicioEvento = day.AddHours(10), FinEvento = day.AddHours(12), State = 1 });
         booked.Add(new GetActividadReturn { InicioEvento = day.AddHours(15), FinEvento = day.AddHours(16), FinRealEvento = day.AddHours(17), State = 2 });
-        ChooseSalon();
+        await ChooseSalon();
         var fecha = Field<MudDatePicker>(c => c.Label == "Fecha");
 
         Raise(fecha.Instance.DateChanged, (DateTime?)DateTime.Today.AddDays(2));
@@ -195,19 +195,19 @@ public class ActivityFormTests : ClientTestContext
     }
 
     [Fact]
-    public void WeeklyRecurrenceIsSentWithItsDaysAndEnd()
+    public async Task WeeklyRecurrenceIsSentWithItsDaysAndEnd()
     {
-        FillRequest();
-        CheckBox("Recurrente").Find("input").Change(true);
+        await FillRequest();
+        await CheckBox("Recurrente").Find("input").ChangeAsync(true);
         Raise(Field<MudSelect<int>>(c => c.Label == "Recurrencia").Instance.ValueChanged, 3);
 
         Assert.NotNull(CheckBox("Miércoles"));
         Assert.NotNull(CheckBox("Sábado"));
-        CheckBox("Lunes").Find("input").Change(true);
-        CheckBox("Miércoles").Find("input").Change(true);
+        await CheckBox("Lunes").Find("input").ChangeAsync(true);
+        await CheckBox("Miércoles").Find("input").ChangeAsync(true);
         var end = DateTime.Today.AddDays(40);
         Raise(Field<MudDatePicker>(c => c.Label == "Finalizar").Instance.DateChanged, (DateTime?)end);
-        var posted = Submit();
+        var posted = await Submit();
 
         Assert.Equal(3, posted.GetProperty("eleccionActividad").GetInt32());
         Assert.Equal((int)(nombreDiasSemana.Lunes | nombreDiasSemana.Miercoles), posted.GetProperty("nombreDiasSemana").GetInt32());
@@ -215,17 +215,17 @@ public class ActivityFormTests : ClientTestContext
     }
 
     [Fact]
-    public void TotalIsTheSumOfTheAttendance()
+    public async Task TotalIsTheSumOfTheAttendance()
     {
-        Field<MudNumericField<int>>(c => c.Label == "Adultos").Find("input").Input("3");
-        Field<MudNumericField<int>>(c => c.Label == "Niños").Find("input").Input("2");
-        Field<MudNumericField<int>>(c => c.Label == "Jóvenes").Find("input").Input("4");
+        await Field<MudNumericField<int>>(c => c.Label == "Adultos").Find("input").InputAsync("3");
+        await Field<MudNumericField<int>>(c => c.Label == "Niños").Find("input").InputAsync("2");
+        await Field<MudNumericField<int>>(c => c.Label == "Jóvenes").Find("input").InputAsync("4");
 
         Assert.Equal(9, Field<MudNumericField<int>>(c => c.Label == "Total").Instance.Value);
     }
 
     [Fact]
-    public void OnlyOnePdfIsTakenAndItIsUploadedUnderTheNameTheRequestCarries()
+    public async Task OnlyOnePdfIsTakenAndItIsUploadedUnderTheNameTheRequestCarries()
     {
         var input = cut.FindComponent<InputFile>();
         input.UploadFiles(InputFileContent.CreateFromText("hola", "nota.txt", contentType: "text/plain"));
@@ -235,8 +235,8 @@ public class ActivityFormTests : ClientTestContext
         input.UploadFiles(InputFileContent.CreateFromText("%PDF plano", "plano_salon.pdf", contentType: "application/pdf"));
         Assert.DoesNotContain("Solamente", cut.Markup);
 
-        FillRequest();
-        var pdf = Submit().GetProperty("pdf").GetString();
+        await FillRequest();
+        var pdf = (await Submit()).GetProperty("pdf").GetString();
 
         Assert.EndsWith("_plano-salon.pdf", pdf);
         var upload = Assert.Single(Sent("POST", "/api/File"));
@@ -245,17 +245,17 @@ public class ActivityFormTests : ClientTestContext
         Assert.Contains("%PDF plano", upload);
 
         cut.WaitForAssertion(() => Assert.Contains("Datos guardados con éxito.", Snackbars()));
-        FillRequest();
-        Assert.Equal(JsonValueKind.Null, Submit().GetProperty("pdf").ValueKind);
+        await FillRequest();
+        Assert.Equal(JsonValueKind.Null, (await Submit()).GetProperty("pdf").ValueKind);
         Assert.Single(Sent("POST", "/api/File"));
     }
 
     [Fact]
-    public void AValidRequestIsPostedWithTheUsersIdAndTheFormIsReset()
+    public async Task AValidRequestIsPostedWithTheUsersIdAndTheFormIsReset()
     {
-        FillRequest();
+        await FillRequest();
 
-        var posted = Submit();
+        var posted = await Submit();
 
         Assert.Equal(7, posted.GetProperty("idUsuario").GetInt32());
         Assert.Equal(2, posted.GetProperty("state").GetInt32());
@@ -268,9 +268,9 @@ public class ActivityFormTests : ClientTestContext
     }
 
     [Fact]
-    public void EmptyRequiredFieldsAreListedAndNothingIsPosted()
+    public async Task EmptyRequiredFieldsAreListedAndNothingIsPosted()
     {
-        cut.Find("form").Submit();
+        await cut.Find("form").SubmitAsync();
 
         var summary = cut.Find(".validation-errors").TextContent;
         Assert.Contains("Debe seleccionar Área.", summary);
@@ -281,13 +281,13 @@ public class ActivityFormTests : ClientTestContext
     }
 
     [Fact]
-    public void AServerErrorIsShownAndTheUploadedPdfRemoved()
+    public async Task AServerErrorIsShownAndTheUploadedPdfRemoved()
     {
         Answers["POST /Actividad"] = _ => new HttpResponseMessage(HttpStatusCode.InternalServerError);
         cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("%PDF", "plano.pdf", contentType: "application/pdf"));
-        FillRequest();
+        await FillRequest();
 
-        var pdf = Submit().GetProperty("pdf").GetString();
+        var pdf = (await Submit()).GetProperty("pdf").GetString();
 
         cut.WaitForAssertion(() => Assert.Contains("InternalServerError - Internal Server Error", Snackbars()));
         var removed = Requests.Last().Request;
@@ -296,14 +296,14 @@ public class ActivityFormTests : ClientTestContext
     }
 
     [Fact]
-    public void AFailedCallIsShownAndTheFormGivenBack()
+    public async Task AFailedCallIsShownAndTheFormGivenBack()
     {
         Answers["POST /Actividad"] = _ => throw new HttpRequestException("No se pudo conectar con el servidor.");
         // The token, read before the post, comes after the submit has rendered, as calls do in the browser.
         var token = JSInterop.Setup<string>("localStorage.getItem", "Token");
-        FillRequest();
+        await FillRequest();
 
-        cut.Find("form").Submit();
+        await cut.Find("form").SubmitAsync();
         token.SetResult(SignIn(7));
 
         cut.WaitForAssertion(() => Assert.Contains("No se pudo conectar con el servidor.", Snackbars()));
@@ -313,13 +313,13 @@ public class ActivityFormTests : ClientTestContext
     }
 
     [Fact]
-    public void LimpiarEmptiesTheForm()
+    public async Task LimpiarEmptiesTheForm()
     {
-        FillRequest();
-        CheckBox("Sonido").Find("input").Change(true);
-        Field<MudNumericField<int>>(c => c.Label == "Adultos").Find("input").Input("3");
+        await FillRequest();
+        await CheckBox("Sonido").Find("input").ChangeAsync(true);
+        await Field<MudNumericField<int>>(c => c.Label == "Adultos").Find("input").InputAsync("3");
 
-        cut.FindAll("button").First(b => b.TextContent == "Limpiar").Click();
+        await cut.FindAll("button").First(b => b.TextContent == "Limpiar").ClickAsync(new());
 
         Assert.Equal("", Field<MudTextField<string>>(c => c.Label == "Nombre Actividad").Instance.Value);
         Assert.All(cut.FindComponents<MudAutocomplete<GetSedeReturn>>(), a => Assert.Null(a.Instance.Value));
