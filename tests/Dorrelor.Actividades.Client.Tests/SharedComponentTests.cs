@@ -67,5 +67,8 @@ public class SharedComponentTests : ClientTestContext
         cut.Render(p => p.Add(s => s.Visible, false));
         cut.Render(p => p.Add(s => s.Visible, true));
         Assert.Equal(new[] { "Hola", "Otro", "Otro" }, shown.ShownSnackbars.Select(s => s.Message));
+
+        Render<SnackBar>(p => p.Add(s => s.Message, "Ya").Add(s => s.Visible, true));
+        Assert.Single(shown.ShownSnackbars, s => s.Message == "Ya");
     }
 }
