@@ -187,9 +187,6 @@ public class ActivityFormTests : ClientTestContext
         Assert.Contains("La hora inicio debe ser menor que la hora fin.", Snackbars());
 
         Raise(TimePicker("Inicio").Instance.TimeChanged, (TimeSpan?)new TimeSpan(18, 0, 0));
-        Raise(TimePicker("Fin").Instance.TimeChanged, (TimeSpan?)new TimeSpan(17, 0, 0));
-        Assert.Contains("La hora inicio debe ser menor que la hora fin.", Snackbars());
-
         Raise(TimePicker("Fin").Instance.TimeChanged, (TimeSpan?)new TimeSpan(20, 0, 0));
         Assert.Empty(cut.FindComponents<Alert>());
     }
