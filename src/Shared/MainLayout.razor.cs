@@ -80,8 +80,8 @@ public class MainLayout : LayoutComponentBase
                 {
                     notAuthorized.OpenComponent<MudImage>(28);
                     notAuthorized.AddAttribute(29, "Src", "images/logo.png");
-                    notAuthorized.AddAttribute(30, "Width", (int?)80);
-                    notAuthorized.AddAttribute(31, "Height", (int?)50);
+                    notAuthorized.AddAttribute(30, "Width", 80);
+                    notAuthorized.AddAttribute(31, "Height", 50);
                     notAuthorized.AddAttribute(32, "ObjectFit", ObjectFit.ScaleDown);
                     notAuthorized.AddAttribute(33, "Alt", "Logo Comunidad Ejemplo");
                     notAuthorized.AddAttribute(34, "Elevation", 25);
@@ -172,7 +172,6 @@ public class MainLayout : LayoutComponentBase
             return;
         }
         _isOpen = true;
-        return;
     }
 
     private void DrawerToggle()

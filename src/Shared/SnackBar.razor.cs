@@ -62,13 +62,12 @@ public class SnackBar : ComponentBase
 	{
 		if (Visible)
 		{
-			var message = Message;
 			// Position and variant are written to the service's global configuration and so also
 			// apply to snackbars other components add later.
 			Snackbar.Configuration.PositionClass = Position;
 			Snackbar.Configuration.SnackbarVariant = Variant;
 
-			Snackbar.Add(message, Severity, config =>
+			Snackbar.Add(Message, Severity, config =>
 			{
 				config.VisibleStateDuration = VisibleDuration;
 				config.HideTransitionDuration = HideDuration;
@@ -77,6 +76,5 @@ public class SnackBar : ComponentBase
 				config.ShowCloseIcon = ShowCloseIcon;
 			});
 		}
-		return;
 	}
 }
